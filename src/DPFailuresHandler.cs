@@ -87,7 +87,7 @@ namespace TellaDor.HUD
                 {
                     StartCoroutine("Caution");
                 }
-                else
+                else if (!IsAnyFailure())
                 {
                     // Clearing the flag makes a running Caution loop end and switch the lamp off
                     // after its current wait.
@@ -162,13 +162,12 @@ namespace TellaDor.HUD
             SetActive(_descFailures.AirPressureWarning, _isAirPressureWarning);
             SetActive(_descFailures.WaterOverheating, _isWaterOverheating);
 
-            if(IsAnyFailure())
+            if(IsAnyFailure() && !_Caution)
             {
-                // Unlike ApplyOnPanel this does not check _Caution, so a loop already running gets
-                // a second one beside it.
+                // As in ApplyOnPanel, a loop already running is left alone.
                 StartCoroutine("Caution");
             }
-            else
+            else if (!IsAnyFailure())
             {
                 _Caution = false;
                 SetActive(_descFailures.Caution, state);
@@ -215,11 +214,11 @@ namespace TellaDor.HUD
                     SetActive(_descFailures.WaterOverheating, status);
                 }
 
-                if (IsAnyFailure())
+                if (IsAnyFailure() && !_Caution)
                 {
                     StartCoroutine("Caution");
                 }
-                else
+                else if (!IsAnyFailure())
                 {
                    _Caution = false;
                 }

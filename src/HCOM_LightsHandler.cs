@@ -157,7 +157,7 @@ namespace TellaDor.HUD
             var leftBlinkerLights = TryRead(DataBusKey.LeftBlinkerLights);
             var rightBlinkerLights = TryRead(DataBusKey.RightBlinkerLights);
             var warningLights = TryRead(DataBusKey.WarningLights);
-            _lightsHandler.CheckBlinkers( ibu, IsEngineRunning, KeyState, leftBlinkerLights, rightBlinkerLights, warningLights);
+            _lightsHandler.CheckBlinkers( _isInitialAnimation, IsEngineRunning, KeyState, leftBlinkerLights, rightBlinkerLights, warningLights);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace TellaDor.HUD
             var leftBlinkerLights = TryRead(DataBusKey.LeftBlinkerLights);
             var rightBlinkerLights = TryRead(DataBusKey.RightBlinkerLights);
             var warningLights = TryRead(DataBusKey.WarningLights);
-            _lightsHandler.CheckBlinkers( ibu, IsEngineRunning, KeyState, leftBlinkerLights, rightBlinkerLights, warningLights);
+            _lightsHandler.CheckBlinkers( _isInitialAnimation, IsEngineRunning, KeyState, leftBlinkerLights, rightBlinkerLights, warningLights);
             ApplyOnPanel(obj);
         }
         

@@ -210,7 +210,7 @@ namespace TellaDor.HUD
                 _leftBlinkerValue = false;
                 _rightBlinkerValue = false;
             }
-            // _isInitialAnimation is passed where the data bus version passes ibu; when true,
+            // When _isInitialAnimation is true,
             // CheckBlinkers stops all blinking and returns.
             _lightsHandler.CheckBlinkers(_isInitialAnimation, IsEngineRunning, KeyState, _leftBlinkerValue, _rightBlinkerValue, _warningLightsValue);
         }

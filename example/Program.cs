@@ -1,0 +1,28 @@
+// The example's start: builds the scene, runs the commands read from standard input, then destroys
+// the screen.
+using System;
+using UnityEngine;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            Scene scene = new Scene();
+            string line;
+            for (int number = 1; (line = Console.ReadLine()) != null; number++)
+            {
+                try
+                {
+                    scene.Run(line);
+                }
+                catch (FormatException exception)
+                {
+                    Console.WriteLine("line {0}: {1}", number, exception.Message);
+                }
+            }
+            UnityEngine.Object.Destroy(scene.ScreenObject);
+        }
+    }
+}

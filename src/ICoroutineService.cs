@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace TellaDor.Services
+{
+    public interface ICoroutineService
+    {
+        void StartCoroutine(object owner, IEnumerator<float> routine);
+        void StopCoroutine(object owner, IEnumerator<float> routine);
+        void StopAllCoroutines(object owner);
+    }
+}

@@ -1,0 +1,6 @@
+namespace TellaDor.Services
+{
+    public interface IDriverTargetService
+    {
+    }
+}

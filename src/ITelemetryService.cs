@@ -1,0 +1,7 @@
+namespace TellaDor.Services.Telemetry
+{
+    public interface ITelemetryService
+    {
+        bool TryGetValue(TelemetryId id, out float value);
+    }
+}
