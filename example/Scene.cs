@@ -25,10 +25,9 @@ namespace Example
         public readonly BrakeAssistantDevice BrakeAssistant = new BrakeAssistantDevice();
 
         /// <summary>
-        /// Builds the screen and its panels and runs the first frame, in which the screen sets the
-        /// panels going; the main vehicle is set before it unless vehicleReady is false.
+        /// Builds the screen and its panels, and starts it unless start is false.
         /// </summary>
-        public Scene(bool vehicleReady = true)
+        public Scene(bool start = true)
         {
             Screen = ScreenObject.AddComponent<HScreen>();
             MotorVehicle motorVehicle = new MotorVehicle();
@@ -51,7 +50,15 @@ namespace Example
             AddPanel<HDES_TP_Lights, HCOM_PI_LightsHandler>();
             AddPanel<HDES_BrakeAssistant, HCOM_PI_BrakeAssistantHandler>();
 
-            if (vehicleReady) Screen.VehicleService.SetMainVehicle(Vehicle);
+            if (start) Start();
+        }
+
+        /// <summary>
+        /// Sets the main vehicle and runs the first frame, in which the screen sets the panels going.
+        /// </summary>
+        public void Start()
+        {
+            Screen.VehicleService.SetMainVehicle(Vehicle);
             StandInEngine.Tick(Frame);
         }
 
