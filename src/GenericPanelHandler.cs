@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using TellaDor.Services;
 using UnityEngine;
@@ -91,17 +92,19 @@ namespace TellaDor.HUD
         /// </summary>
         protected virtual void DisplayIndicators(bool state)
         {
-            foreach (KeyValuePair<DataBusKey, List<Image>> pair in sprites)
-            {
-                SetActive(pair.Value, GetValue(pair.Key, state));
-            }
+            ShowSprites(sprites, id => GetValue(id, state));
         }
 
         protected virtual void ForceDisplayIndicators(bool state)
         {
-            foreach (List<Image> images in sprites.Values)
+            ShowSprites(sprites, id => state);
+        }
+
+        protected void ShowSprites<TKey>(Dictionary<TKey, List<Image>> table, Func<TKey, bool> isOn)
+        {
+            foreach (KeyValuePair<TKey, List<Image>> pair in table)
             {
-                SetActive(images, state);
+                SetActive(pair.Value, isOn(pair.Key));
             }
         }
 

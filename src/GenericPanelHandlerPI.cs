@@ -42,18 +42,12 @@ namespace TellaDor.HUD
 
         protected override void DisplayIndicators(bool state)
         {
-            foreach (KeyValuePair<TelemetryId, List<Image>> pair in _telemetrySprites)
-            {
-                SetActive(pair.Value, IsOn(pair.Key, state));
-            }
+            ShowSprites(_telemetrySprites, id => IsOn(id, state));
         }
 
         protected override void ForceDisplayIndicators(bool state)
         {
-            foreach (List<Image> images in _telemetrySprites.Values)
-            {
-                SetActive(images, state);
-            }
+            ShowSprites(_telemetrySprites, id => state);
         }
 
         /// <summary>
