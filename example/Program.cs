@@ -1,7 +1,6 @@
 // The example's start: builds the scene, runs the commands read from standard input, then destroys
 // the screen.
 using System;
-using UnityEngine;
 
 namespace Example
 {
@@ -17,7 +16,7 @@ namespace Example
                 {
                     scene.Run(line);
                 }
-                catch (FormatException exception)
+                catch (Exception exception)
                 {
                     Console.WriteLine("line {0}: {1}", number, exception.Message);
                 }

@@ -225,7 +225,7 @@ namespace Example
             T value;
             if (!Enum.TryParse(word, false, out value) || !Enum.IsDefined(typeof(T), value))
             {
-                throw new FormatException(word + " is not a " + typeof(T).Name);
+                throw new FormatException(word + " is not a value of " + typeof(T).Name);
             }
             return value;
         }
