@@ -16,6 +16,7 @@ namespace TellaDor.HUD
         protected ICoroutineService _coroutineService;
         private HDES_BrakeAssistant _descriptor;
         private bool _changeMode;
+        private BrakeAssistantDevice.Mode _mode;
 
         public BrakeAssistantHandler(HDES_BrakeAssistant descriptor, ICoroutineService coroutineService)
         {
@@ -32,6 +33,9 @@ namespace TellaDor.HUD
             {
                 case BrakeAssistantDevice.Status.ENABLED:
                     SetActive(_descriptor.BrakeAssistant, true);
+                    // Disabling stopped the blink, maybe in its off half, so the mode is applied
+                    // again.
+                    OnBrakeAssitantMode(_mode);
                     break;
                 case BrakeAssistantDevice.Status.DISABLED:
                     // Stops any blinking so the alpha set below is not turned back on.
@@ -49,6 +53,7 @@ namespace TellaDor.HUD
         {
             // Ends the running blink loop after its current wait, before a new mode is applied.
             _changeMode = true;
+            _mode = mode;
             switch (mode)
             {
                 case BrakeAssistantDevice.Mode.GREEN:

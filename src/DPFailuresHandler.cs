@@ -82,9 +82,10 @@ namespace TellaDor.HUD
                 }
 
                 // The _Caution check keeps a second blinking coroutine from starting while one
-                // already runs.
+                // already runs; a loop whose flag was cleared but that still waits is stopped.
                 if (IsAnyFailure() && !_Caution)
                 {
+                    StopCoroutine("Caution");
                     StartCoroutine("Caution");
                 }
                 else if (!IsAnyFailure())
@@ -165,6 +166,7 @@ namespace TellaDor.HUD
             if(IsAnyFailure() && !_Caution)
             {
                 // As in ApplyOnPanel, a loop already running is left alone.
+                StopCoroutine("Caution");
                 StartCoroutine("Caution");
             }
             else if (!IsAnyFailure())
@@ -216,6 +218,7 @@ namespace TellaDor.HUD
 
                 if (IsAnyFailure() && !_Caution)
                 {
+                    StopCoroutine("Caution");
                     StartCoroutine("Caution");
                 }
                 else if (!IsAnyFailure())

@@ -54,6 +54,7 @@ namespace TellaDor.HUD
         protected override void Close()
         {
             base.Close();
+            vehicleService.OnServiceReady -= OnVehicleServiceReady;
             // The device stays null when the service never became ready or has no such component.
             if (_brakeAssistantDevice.IsNotNull())
             {

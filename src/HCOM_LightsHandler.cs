@@ -98,6 +98,7 @@ namespace TellaDor.HUD
             if (_descLights.lightsFailure != null)
             {
                 databus.SubscribeOnChangeValue(DataBusKey.LightsFailure, OnLightsFailure);
+                databus.SubscribeOnChangeValue(DataBusKey.EngineRunning, OnEngineStart);
             }
         }
 
@@ -132,6 +133,7 @@ namespace TellaDor.HUD
             if (_descLights.lightsFailure != null)
             {
                 databus.UnsubscribeOnChangeValue(DataBusKey.LightsFailure, OnLightsFailure);
+                databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, OnEngineStart);
             }
         }
         
@@ -149,6 +151,17 @@ namespace TellaDor.HUD
             else
             {
                 SetActive(_descLights.lightsFailure, false);
+            }
+        }
+
+        /// <summary>
+        /// A failure written while the lamp was held off shows once the engine runs.
+        /// </summary>
+        void OnEngineStart(DataBusObject dataBusObject)
+        {
+            if ((bool) dataBusObject.Value && TryRead(DataBusKey.LightsFailure))
+            {
+                OnLightsFailure(new DataBusObject(DataBusKey.LightsFailure, true));
             }
         }
 

@@ -186,6 +186,8 @@ namespace TellaDor.HUD
             }
             else
             {
+                // Not taken while the lamp is held off, so Update offers the value again.
+                _lightsFailureValue = false;
                 SetActive(_descLights.lightsFailure, false);
             }
         }

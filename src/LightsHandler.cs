@@ -73,11 +73,15 @@ namespace TellaDor.HUD
 
                 if (leftBlinker && !_isLeftBlinking)
                 {
+                    if (ObjectUtil.IsNotNull(_LeftBlinkcoroutine))
+                        _coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
                     _LeftBlinkcoroutine = LeftBlink(BlinkRate);
                     _coroutineService.StartCoroutine(this, _LeftBlinkcoroutine);
                 }
                 if (rightBlinker && !_isRightBlinking)
                 {
+                    if (ObjectUtil.IsNotNull(_rightBlinkcoroutine))
+                        _coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
                     _rightBlinkcoroutine = RightBlink(BlinkRate);
                     _coroutineService.StartCoroutine(this, _rightBlinkcoroutine);
                 }
@@ -151,10 +155,11 @@ namespace TellaDor.HUD
 
         /// <summary>
         /// Only alpha changes, so the sprite keeps its colour and its GameObject stays active; a
-        /// null Image throws here.
+        /// descriptor without that sprite is passed over.
         /// </summary>
         public void SetActive(Image sprite, bool set)
         {
+            if (sprite == null) return;
             Color color = sprite.color;
             color.a = set ? 1f : 0f;
             sprite.color = color;

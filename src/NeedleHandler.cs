@@ -107,7 +107,7 @@ namespace TellaDor.HUD
                 {
                     // The needle's own Velocity is used when set, otherwise NeedleVelocity; at 5
                     // and 60 fps each frame covers about 8% of the remaining gap.
-                    currentValue = KeepAngleInBounds(Mathf.Lerp(currentValue, destinationValue, ((needle.Velocity != 0f) ? needle.Velocity : NeedleVelocity) * Time.deltaTime));
+                    currentValue = KeepAngleInBounds(Mathf.Lerp(currentValue, currentValue + KeepAngleInBounds(destinationValue - currentValue), ((needle.Velocity != 0f) ? needle.Velocity : NeedleVelocity) * Time.deltaTime));
                     SetRotation(needle.Pivot, currentValue);
                 }
             }

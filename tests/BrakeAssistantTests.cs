@@ -25,6 +25,12 @@ namespace Tests
             bool enabled = lamp.enabled;
             Assert.Equal(new[] { "0" }, Frames.Trace(30, lamp).Distinct());
             Assert.Equal(enabled, lamp.enabled);
+
+            // Disabled in the off half of a blink and enabled again, the lamp blinks on.
+            scene.Run("brake status ENABLED", "brake mode ORANGE", "wait 0.35");
+            Assert.False(lamp.enabled);
+            scene.Run("brake status DISABLED", "brake status ENABLED");
+            Assert.Equal(new[] { 9, 9 }, Frames.Periods(Frames.Trace(40, lamp)).GetRange(0, 2));
         }
 
         [Theory]

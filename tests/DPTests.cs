@@ -40,6 +40,10 @@ namespace Tests
             Assert.Equal(new[] { 18, 18, 18 }, Frames.Periods(Frames.Trace(72, failures.Caution)));
             scene.Run("bus BatteryFailure false", "bus MotorOilPressure false", "breakdown EngineFailure false", "wait 0.3");
             Assert.Equal(new[] { "0" }, Frames.Trace(36, failures.Caution).Distinct());
+            // Cleared and raised again before the loop wakes, the lamp starts a whole blink.
+            scene.Run("bus BatteryFailure true", "wait 0.1", "bus BatteryFailure false", "wait 0.05", "bus BatteryFailure true");
+            Assert.Equal(new[] { "1" }, Frames.Trace(17, failures.Caution).Distinct());
+            scene.Run("bus BatteryFailure false", "wait 0.3");
 
             // A failure during the lamp test starts the loop that the end of the test keeps.
             scene.Run("bus IgnitionKey -1", "bus IgnitionKey 0", "wait 1", "breakdown Overheating true", "wait 1.05");

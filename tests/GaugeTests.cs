@@ -1,5 +1,7 @@
 using Example;
+using TellaDor;
 using TellaDor.HUD;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -34,6 +36,22 @@ namespace Tests
             Assert.EndsWith("Needle=-40.5", scene.Show("HCOM_SpeedometerHandler"));
             scene.Run("bus Velocity 300", "wait 2");
             Assert.EndsWith("Needle=-270.0", scene.Show("HCOM_SpeedometerHandler"));
+        }
+
+        [Fact]
+        public void ANeedleCrossingTheSeamTakesTheShortWay()
+        {
+            Scene scene = new Scene();
+            NeedleHandler handler = new NeedleHandler(5f, scene.Screen.DataBus, scene.Screen.CoroutineService);
+            AbstractHComponentDescriptor.Needle needle = new AbstractHComponentDescriptor.Needle { Pivot = new GameObject("Needle").transform, MaxValue = 200f, MaxValueRotation = -270f };
+            handler.RegisterNeedle(needle, () => handler.NeedleValueFor(DataBusKey.Velocity));
+            scene.Run("bus Velocity 130", "wait 3", "bus Velocity 140");
+            // From -175.5 to -189, which is 171 once wrapped.
+            for (int frame = 0; frame < 60; frame++)
+            {
+                StandInEngine.Tick(Scene.Frame);
+                Assert.InRange(Mathf.Abs(needle.Pivot.localEulerAngles.z), 171f, 180f);
+            }
         }
 
         [Fact]

@@ -29,6 +29,11 @@ namespace Tests
             // A loop ends at its next wake-up.
             scene.Run("bus WarningLights false", "bus LeftBlinkerLights false", "wait 0.3");
             Assert.Equal(36, Frames.Count(Frames.Trace(36, lights.LeftBlinker, lights.RightBlinker), "00"));
+
+            // Switched off and on within a phase, the left side keeps one loop, in step under hazard.
+            scene.Run("bus LeftBlinkerLights true", "wait 0.1", "bus LeftBlinkerLights false", "wait 0.05", "bus LeftBlinkerLights true", "wait 0.1", "bus WarningLights true");
+            trace = Frames.Trace(72, lights.LeftBlinker, lights.RightBlinker);
+            Assert.Equal(72, Frames.Count(trace, "11") + Frames.Count(trace, "00"));
         }
 
         [Fact]
@@ -47,6 +52,25 @@ namespace Tests
             Assert.Equal(18, Frames.Count(Frames.Trace(36, lights.LeftBlinker, lights.RightBlinker), "01"));
             scene.Run("tel Indicators 0", "tel DipLights 1", "wait 0.4");
             Assert.Equal(36, Frames.Count(Frames.Trace(36, lights.LeftBlinker, lights.RightBlinker, lights.BeamLights), "001"));
+
+            // A failure held off with the key at 1 shows once the engine runs.
+            scene.Run("tel IgnitionKey 1", "tel LightsFailure 1", "wait 0.1");
+            Assert.False(Scene.IsOn(lights.lightsFailure));
+            scene.Run("tel EngineRunning 1", "wait 0.02");
+            Assert.True(Scene.IsOn(lights.lightsFailure));
+        }
+
+        [Fact]
+        public void APanelWithoutALeftBlinkerPassesItOver()
+        {
+            Scene scene = new Scene(false);
+            scene.Descriptor<HDES_TP_Lights>("HCOM_LightsHandler").LeftBlinker = null;
+            scene.Descriptor<HDES_TP_Lights>("HCOM_PI_LightsHandler").LeftBlinker = null;
+            scene.Start();
+            scene.Run("tel IgnitionKey 0", "bus IgnitionKey 0", "wait 2.1", "tel Indicators 1", "tel FrontFogLights 1", "wait 0.02");
+            Assert.Contains("FrontFogLights=on", scene.Show("HCOM_PI_LightsHandler"));
+            scene.Run("bus LeftBlinkerLights true", "bus WarningLights true");
+            Assert.Contains("Warning=on", scene.Show("HCOM_LightsHandler"));
         }
 
         [Fact]
@@ -67,8 +91,10 @@ namespace Tests
             // With the key at 1 and the engine off the failure lamp and the blinkers stay dark.
             scene.Run("bus LightsFailure true", "bus RightBlinkerLights true");
             Assert.Equal(36, Frames.Count(Frames.Trace(36, lights.lightsFailure, lights.RightBlinker), "00"));
-            scene.Run("bus EngineRunning true", "bus LightsFailure false", "bus LightsFailure true");
+            scene.Run("bus EngineRunning true");
             Assert.True(Scene.IsOn(lights.lightsFailure));
+            scene.Run("bus LightsFailure false");
+            Assert.False(Scene.IsOn(lights.lightsFailure));
         }
     }
 }
