@@ -20,7 +20,7 @@ namespace TellaDor.HUD
         private bool _isTransmissionOilFilterFailure;
         private bool _isWaterOverheating;
         private bool _isAirPressureWarning;
-        private bool _Caution;
+        private bool _isCautionBlinking;
 
         public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
         {
@@ -81,9 +81,9 @@ namespace TellaDor.HUD
                     base.ApplyOnPanel(dataBusObject);
                 }
 
-                // The _Caution check keeps a second blinking coroutine from starting while one
-                // already runs; a loop whose flag was cleared but that still waits is stopped.
-                if (IsAnyFailure() && !_Caution)
+                // The _isCautionBlinking check keeps a second blinking coroutine from starting while
+                // one already runs; a loop whose flag was cleared but that still waits is stopped.
+                if (IsAnyFailure() && !_isCautionBlinking)
                 {
                     StopCoroutine("Caution");
                     StartCoroutine("Caution");
@@ -92,7 +92,7 @@ namespace TellaDor.HUD
                 {
                     // Clearing the flag makes a running Caution loop end and switch the lamp off
                     // after its current wait.
-                    _Caution = false;
+                    _isCautionBlinking = false;
                 }
             }
             else if (sprites.ContainsKey(dataBusObject.Id))
@@ -163,7 +163,7 @@ namespace TellaDor.HUD
             SetActive(_descFailures.AirPressureWarning, _isAirPressureWarning);
             SetActive(_descFailures.WaterOverheating, _isWaterOverheating);
 
-            if(IsAnyFailure() && !_Caution)
+            if(IsAnyFailure() && !_isCautionBlinking)
             {
                 // As in ApplyOnPanel, a loop already running is left alone.
                 StopCoroutine("Caution");
@@ -171,7 +171,7 @@ namespace TellaDor.HUD
             }
             else if (!IsAnyFailure())
             {
-                _Caution = false;
+                _isCautionBlinking = false;
                 SetActive(_descFailures.Caution, state);
             }
 
@@ -188,7 +188,7 @@ namespace TellaDor.HUD
             SetActive(_descFailures.AirPressureWarning, state);
             SetActive(_descFailures.WaterOverheating, state);
             // Resets the flag so any blinking loop stops.
-            _Caution = false;
+            _isCautionBlinking = false;
             SetActive(_descFailures.Caution, state);
         }
 
@@ -216,14 +216,14 @@ namespace TellaDor.HUD
                     SetActive(_descFailures.WaterOverheating, status);
                 }
 
-                if (IsAnyFailure() && !_Caution)
+                if (IsAnyFailure() && !_isCautionBlinking)
                 {
                     StopCoroutine("Caution");
                     StartCoroutine("Caution");
                 }
                 else if (!IsAnyFailure())
                 {
-                   _Caution = false;
+                   _isCautionBlinking = false;
                 }
             }
         }
@@ -248,14 +248,15 @@ namespace TellaDor.HUD
         }
 
         /// <summary>
-        /// Toggles every 0.3 s, so one full blink cycle takes 0.6 s, until _Caution is cleared.
+        /// Toggles every 0.3 s, so one full blink cycle takes 0.6 s, until _isCautionBlinking is
+        /// cleared.
         /// </summary>
         private IEnumerator Caution()
         {
             bool lastStatus = false;
             SetActive(_descFailures.Caution, false);
-            _Caution = true;
-            while (_Caution)
+            _isCautionBlinking = true;
+            while (_isCautionBlinking)
             {
                 lastStatus = !lastStatus;
                 SetActive(_descFailures.Caution, lastStatus);
