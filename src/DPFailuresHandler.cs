@@ -32,7 +32,7 @@ namespace TellaDor.HUD
         {
             base.SubscribeToBus();
             databus.SubscribeOnWriteValue(DataBusKey.Breakdown, OnVehicleBreakdown);
-            databus.SubscribeOnChangeValue(DataBusKey.EngineRunning, IsEngineRunning);
+            databus.SubscribeOnChangeValue(DataBusKey.EngineRunning, OnEngineRunning);
             databus.SubscribeOnChangeValue(DataBusKey.IgnitionKey, IndicatorsAnimation);
             databus.SubscribeOnChangeValue(DataBusKey.BatteryFailure, ApplyOnPanel);
             databus.SubscribeOnChangeValue(DataBusKey.MotorOilPressure, ApplyOnPanel);
@@ -43,7 +43,7 @@ namespace TellaDor.HUD
         {
             base.UnsubscribeToBus();
             databus.UnsubscribeOnWriteValue(DataBusKey.Breakdown, OnVehicleBreakdown);
-            databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, IsEngineRunning);
+            databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, OnEngineRunning);
             databus.UnsubscribeOnChangeValue(DataBusKey.IgnitionKey, IndicatorsAnimation);
             databus.UnsubscribeOnChangeValue(DataBusKey.BatteryFailure, ApplyOnPanel);
             databus.UnsubscribeOnChangeValue(DataBusKey.MotorOilPressure, ApplyOnPanel);
@@ -53,7 +53,7 @@ namespace TellaDor.HUD
         protected override void SetInitialValues()
         {
             base.SetInitialValues();
-            IsEngineRunning(new DataBusObject(DataBusKey.EngineRunning, false));
+            OnEngineRunning(new DataBusObject(DataBusKey.EngineRunning, false));
             ForceDisplayIndicators(false);
         }
 
@@ -192,7 +192,7 @@ namespace TellaDor.HUD
             SetActive(_descFailures.Caution, state);
         }
 
-        private void IsEngineRunning(DataBusObject dataBusObject)
+        private void OnEngineRunning(DataBusObject dataBusObject)
         {
             _isEngineRunning = (bool)dataBusObject.Value;
         }
