@@ -74,7 +74,7 @@ namespace TellaDor.HUD
                 {
                     // Tipper position is not in the sprite table, so it is drawn here and does not
                     // count towards the caution lamp.
-                    SetActive(_descFailures.TipperPositionFailure, DumpPosition(dataBusObject));
+                    SetActive(_descFailures.TipperPositionFailure, IsDumpRaised(dataBusObject));
                 }
                 if (sprites.ContainsKey(dataBusObject.Id))
                 {
@@ -104,7 +104,7 @@ namespace TellaDor.HUD
             }
         }
 
-        private bool DumpPosition(DataBusObject dataBusObject)
+        private bool IsDumpRaised(DataBusObject dataBusObject)
         {
             // The value must be a boxed float, or the cast throws; 0.05 and above counts as
             // raised, so 0.04 stays dark.
@@ -159,7 +159,7 @@ namespace TellaDor.HUD
             SetActive(_descFailures.EngineOilPressureWarning, this.GetValue<bool>(DataBusKey.MotorOilPressure, state));
             // The stored dump position is wrapped in a new bus object so the same 0.05 threshold
             // applies.
-            SetActive(_descFailures.TipperPositionFailure, DumpPosition(new DataBusObject(DataBusKey.DumpPosition, this.GetValue<float>(DataBusKey.DumpPosition,0))));
+            SetActive(_descFailures.TipperPositionFailure, IsDumpRaised(new DataBusObject(DataBusKey.DumpPosition, this.GetValue<float>(DataBusKey.DumpPosition,0))));
             SetActive(_descFailures.AirPressureWarning, _isAirPressureWarning);
             SetActive(_descFailures.WaterOverheating, _isWaterOverheating);
 
