@@ -124,7 +124,7 @@ namespace TellaDor.HUD
                 _keyState = (int)dataBusObject.Value;
                 if(_keyState != -1)
                 {
-                    StartCoroutine("InitialAnimation", 2f);
+                    StartCoroutine("InitialAnimation", InitialAnimationSeconds);
                 }
             }
             else if (_keyState != -1)

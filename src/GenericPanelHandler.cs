@@ -12,7 +12,7 @@ namespace TellaDor.HUD
     /// </summary>
     public class GenericPanelHandler : AbstractHComponent
     {
-        private const float InitialAnimationSeconds = 2f;
+        protected const float InitialAnimationSeconds = 2f;
 
         protected Dictionary<DataBusKey, List<Image>> sprites = new Dictionary<DataBusKey, List<Image>>();
 
