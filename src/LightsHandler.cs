@@ -25,8 +25,8 @@ namespace TellaDor.HUD
 
         int _keyState = -1;
 
-        IEnumerator<float> _rightBlinkcoroutine;
-        IEnumerator<float> _LeftBlinkcoroutine;
+        IEnumerator<float> _rightBlinkCoroutine;
+        IEnumerator<float> _leftBlinkCoroutine;
 
 
         public LightsHandler(HDES_TP_Lights descLights, ICoroutineService coroutineService)
@@ -45,10 +45,10 @@ namespace TellaDor.HUD
             {
                 if (_isLeftBlinking || _isRightBlinking)
                 {
-                    if(ObjectUtil.IsNotNull(_LeftBlinkcoroutine))
-                        _coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
-                    if (ObjectUtil.IsNotNull(_rightBlinkcoroutine))
-                        _coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
+                    if(ObjectUtil.IsNotNull(_leftBlinkCoroutine))
+                        _coroutineService.StopCoroutine(this, _leftBlinkCoroutine);
+                    if (ObjectUtil.IsNotNull(_rightBlinkCoroutine))
+                        _coroutineService.StopCoroutine(this, _rightBlinkCoroutine);
                     _isRightBlinking = false;
                     _isLeftBlinking = false;
                     SetActive(_lightsDescriptor.LeftBlinker, false);
@@ -73,41 +73,41 @@ namespace TellaDor.HUD
 
                 if (leftBlinker && !_isLeftBlinking)
                 {
-                    if (ObjectUtil.IsNotNull(_LeftBlinkcoroutine))
-                        _coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
-                    _LeftBlinkcoroutine = LeftBlink(BlinkRate);
-                    _coroutineService.StartCoroutine(this, _LeftBlinkcoroutine);
+                    if (ObjectUtil.IsNotNull(_leftBlinkCoroutine))
+                        _coroutineService.StopCoroutine(this, _leftBlinkCoroutine);
+                    _leftBlinkCoroutine = LeftBlink(BlinkRate);
+                    _coroutineService.StartCoroutine(this, _leftBlinkCoroutine);
                 }
                 if (rightBlinker && !_isRightBlinking)
                 {
-                    if (ObjectUtil.IsNotNull(_rightBlinkcoroutine))
-                        _coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
-                    _rightBlinkcoroutine = RightBlink(BlinkRate);
-                    _coroutineService.StartCoroutine(this, _rightBlinkcoroutine);
+                    if (ObjectUtil.IsNotNull(_rightBlinkCoroutine))
+                        _coroutineService.StopCoroutine(this, _rightBlinkCoroutine);
+                    _rightBlinkCoroutine = RightBlink(BlinkRate);
+                    _coroutineService.StartCoroutine(this, _rightBlinkCoroutine);
                 }
 
                 // Hazard restarts both sides together unless both are already blinking, so the two
                 // lamps flash in phase.
                 if (warning && !(_isLeftBlinking && _isRightBlinking))
                 {
-                    if (ObjectUtil.IsNotNull(_LeftBlinkcoroutine))
-                        _coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
-                    if (ObjectUtil.IsNotNull(_rightBlinkcoroutine))
-                        _coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
-                    _LeftBlinkcoroutine = LeftBlink(BlinkRate);
-                    _coroutineService.StartCoroutine(this, _LeftBlinkcoroutine);
-                    _rightBlinkcoroutine = RightBlink(BlinkRate);
-                    _coroutineService.StartCoroutine(this, _rightBlinkcoroutine);
+                    if (ObjectUtil.IsNotNull(_leftBlinkCoroutine))
+                        _coroutineService.StopCoroutine(this, _leftBlinkCoroutine);
+                    if (ObjectUtil.IsNotNull(_rightBlinkCoroutine))
+                        _coroutineService.StopCoroutine(this, _rightBlinkCoroutine);
+                    _leftBlinkCoroutine = LeftBlink(BlinkRate);
+                    _coroutineService.StartCoroutine(this, _leftBlinkCoroutine);
+                    _rightBlinkCoroutine = RightBlink(BlinkRate);
+                    _coroutineService.StartCoroutine(this, _rightBlinkCoroutine);
                }
 
            }
            else
            if (_isLeftBlinking || _isRightBlinking)
            {
-                if (ObjectUtil.IsNotNull(_LeftBlinkcoroutine))
-                    _coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
-                if (ObjectUtil.IsNotNull(_rightBlinkcoroutine))
-                    _coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
+                if (ObjectUtil.IsNotNull(_leftBlinkCoroutine))
+                    _coroutineService.StopCoroutine(this, _leftBlinkCoroutine);
+                if (ObjectUtil.IsNotNull(_rightBlinkCoroutine))
+                    _coroutineService.StopCoroutine(this, _rightBlinkCoroutine);
                _isRightBlinking = false;
                _isLeftBlinking = false;
                SetActive(_lightsDescriptor.LeftBlinker, false);
@@ -149,8 +149,8 @@ namespace TellaDor.HUD
         public void OnDestroy()
         {
             _coroutineService.StopAllCoroutines(this);
-            _LeftBlinkcoroutine = null;
-            _rightBlinkcoroutine = null;
+            _leftBlinkCoroutine = null;
+            _rightBlinkCoroutine = null;
         }
 
         /// <summary>
