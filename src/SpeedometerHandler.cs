@@ -11,13 +11,13 @@ namespace TellaDor.HUD
     /// </summary>
     public class SpeedometerHandler : DashboardHandler
     {
-        HDES_Speedometer _speedOMeterDescriptor;
+        HDES_Speedometer _speedometerDescriptor;
         VehicleDynamics.SpeedSerializedSettings.Settings _speedSettings;
 
         public SpeedometerHandler (HDES_Speedometer descriptor, UserVehicleHelper userVehicleHelper)
         {
-            _speedOMeterDescriptor = descriptor; 
-            _dashboardDescriptor = _speedOMeterDescriptor;
+            _speedometerDescriptor = descriptor; 
+            _dashboardDescriptor = _speedometerDescriptor;
             _userVehicleHelper = userVehicleHelper;
         }
 
