@@ -109,10 +109,10 @@ namespace TellaDor.HUD
         /// <summary>
         /// Hides by alpha, not by enabled, so the blinking through enabled stays independent.
         /// </summary>
-        public void SetActive(Image sprite, bool @set)
+        public void SetActive(Image sprite, bool set)
         {
             Color color = sprite.color;
-            color.a = @set ? 1.0f : 0.0f;
+            color.a = set ? 1.0f : 0.0f;
             sprite.color = color;
         }
     }
