@@ -118,7 +118,7 @@ namespace TellaDor.HUD
             SetBreakdownState(true);
         }
 
-        public void ShutoffAdditiontalBreakdowns()
+        public void ShutoffAdditionalBreakdowns()
         {
             SetActive(_descriptor.DefaultImage, false);
             SetActive(_descriptor.WheelMisalingnment, false);

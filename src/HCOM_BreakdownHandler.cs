@@ -47,7 +47,7 @@ namespace TellaDor.HUD
         protected override void ForceDisplayIndicators(bool state)
         {
             if (state) return;
-            _breakdownHandler.ShutoffAdditiontalBreakdowns();
+            _breakdownHandler.ShutoffAdditionalBreakdowns();
             _breakdownHandler.UpdateBrakeFailure(false);
             _breakdownHandler.UpdateSteeringBroken(false);
         }
