@@ -57,7 +57,7 @@ namespace TellaDor.HUD
             SetActive(_descIndicators.RetarderIcon, state);
         }
 
-        #region Speedometer
+        #region Bars
 
         private float fakeWaterTemperature = 75f;
 
@@ -145,6 +145,6 @@ namespace TellaDor.HUD
                 DrawWaterTemperatureBarFakeValues(fakeWaterTemperature);
             }
         }
-        #endregion Speedometer
+        #endregion Bars
     }
 }
