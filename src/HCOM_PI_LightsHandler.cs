@@ -168,7 +168,7 @@ namespace TellaDor.HUD
                 if (_lightsFailureValue != value)
                 {
                     _lightsFailureValue = value;
-                    OnVehicleBreakdown(TelemetryId.LightsFailure, _lightsFailureValue);
+                    OnLightsFailure(TelemetryId.LightsFailure, _lightsFailureValue);
                 }
             }
         }
@@ -177,7 +177,7 @@ namespace TellaDor.HUD
         /// Same rule as the data bus version: the failure lamp is shown only while the engine runs
         /// or the key is at 0.
         /// </summary>
-        void OnVehicleBreakdown(TelemetryId id, bool value)
+        void OnLightsFailure(TelemetryId id, bool value)
         {
             if (IsEngineRunning || (KeyState == 0 && !IsEngineRunning))
             {
